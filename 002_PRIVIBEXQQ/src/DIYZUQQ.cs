@@ -1440,17 +1440,17 @@ namespace PRIVIBEX.QQ
         {
             switch (this.db.VerifyFile(file))
             {
-            case RdbFileHeader.HeaderVerifyResult.InvalidLength:
+            case RdbFileHeader.HeaderVerifyResult.FileTooShort:
                 this.log.AddLogInfo(RowType.Error, "文件长度不对");
                 return false;
 
-            case RdbFileHeader.HeaderVerifyResult.HeaderMismatch:
+            case RdbFileHeader.HeaderVerifyResult.HeaderMisMatch:
                 {
                     string message = "文件头不匹配,继续运行可能会有无法预料的事情发生.";
                     this.log.AddLogInfo(RowType.Error, message);
                     return true;
                 }
-            case RdbFileHeader.HeaderVerifyResult.Valid:
+            case RdbFileHeader.HeaderVerifyResult.Verifyed:
                 this.log.AddLogInfo(RowType.Notice, "文件已经校验通过,继续执行操作");
                 return true;
             }
