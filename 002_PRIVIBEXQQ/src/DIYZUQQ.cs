@@ -938,7 +938,7 @@ namespace PRIVIBEX.QQ
             this.tsmiHelp.Name = "tsmiHelp";
             this.tsmiHelp.Size = new Size(0x7a, 0x16);
             this.tsmiHelp.Text = "帮助";
-            this.tsmiHelp.Click += new EventHandler(this.tsbHome_Click);
+            this.tsmiHelp.Click += new EventHandler(this.tsbHelp_Click);
             this.tsmiExit.Image = (Image) manager.GetObject("tsmiExit.Image");
             this.tsmiExit.Name = "tsmiExit";
             this.tsmiExit.Size = new Size(0x7a, 0x16);
@@ -1144,7 +1144,7 @@ namespace PRIVIBEX.QQ
             Graphics graphics = Graphics.FromImage(image2);
             graphics.DrawImage(image2, 0, 0, image2.Width, image2.Height);
             graphics.Dispose();
-            image2.Save(objFile, objFormat);
+            image2.Save(Path.GetFullPath(objFile), objFormat);
         }
 
         /// <summary>
