@@ -10,7 +10,6 @@ namespace PRIVIBEX.Tests
     using PRIVIBEX.RDB;
     using Xunit;
 
-    [Collection("Form")]
     public class FormTests : IDisposable
     {
         private readonly DIYZUQQ form = Ui.Open();
@@ -83,7 +82,7 @@ namespace PRIVIBEX.Tests
             Ui.Unpack(this.form, this.install);
             byte[] before = File.ReadAllBytes(Path.Combine(this.install, "Res.rdb"));
             Ui.Call(this.form, "btnSave_Click", EventArgs.Empty);
-            Assert.Equal("您还没有导入图片！请导入或图片或拖动图片到预览窗口！", Ui.Log(this.form)[Ui.Log(this.form).Length - 1]);
+            Assert.Equal("您还没有导入图片！请导入或图片或拖动图片到预览窗口！", Ui.Log(this.form).Last());
             Assert.Equal(before, File.ReadAllBytes(Path.Combine(this.install, "Res.rdb")));
         }
 
@@ -127,7 +126,7 @@ namespace PRIVIBEX.Tests
             Ui.Drop(this.form, "txtFolder_DragDrop", this.install);
             Ui.Answer(DialogResult.Yes);
             Ui.Call(this.form, "tsbBak_Click", EventArgs.Empty);
-            Assert.Equal("不存在备份文件！可能被删除了！如果QQ无法启动！可以重装QQ或别的电脑拷贝一个同版本的Res.rdb文件替换！", Ui.Log(this.form)[Ui.Log(this.form).Length - 1]);
+            Assert.Equal("不存在备份文件！可能被删除了！如果QQ无法启动！可以重装QQ或别的电脑拷贝一个同版本的Res.rdb文件替换！", Ui.Log(this.form).Last());
 
             File.WriteAllText(rdb + ".bak", "backup");
             Ui.Answer(DialogResult.Yes, DialogResult.No);
