@@ -264,7 +264,7 @@ namespace PRIVIBEX.RDB
         /// <returns></returns>
         public RdbFileHeader.HeaderVerifyResult VerifyFile(string path)
         {
-            using (FileStream fs = new FileStream(path, FileMode.Open))
+            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 using (BinaryReader reader = new BinaryReader(fs))
                 {

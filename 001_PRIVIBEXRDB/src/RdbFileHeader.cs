@@ -65,7 +65,7 @@ namespace PRIVIBEX.RDB
 
         public bool ReadFileHeader(BinaryReader reader)
         {
-            if (VerifyFileHeader(reader) == HeaderVerifyResult.FileTooShort)
+            if (VerifyFileHeader(reader) != HeaderVerifyResult.Verifyed)
             {
                 return false;
             }

@@ -40,7 +40,7 @@ namespace PRIVIBEX.Tests
         }
 
         [Fact]
-        public void VerifyFileTellsShortFilesAndWrongMagicFromArchives()
+        public void ShortFilesAndWrongMagicAreToldAndNotExtracted()
         {
             string dir = Ui.TempDir();
             File.WriteAllText(Path.Combine(dir, "short.rdb"), "531E98204F85");
@@ -48,6 +48,12 @@ namespace PRIVIBEX.Tests
             RDB db = new RDB();
             Assert.Equal(RdbFileHeader.HeaderVerifyResult.FileTooShort, db.VerifyFile(Path.Combine(dir, "short.rdb")));
             Assert.Equal(RdbFileHeader.HeaderVerifyResult.HeaderMisMatch, db.VerifyFile(Path.Combine(dir, "wrong.rdb")));
+
+            List<string> actions = new List<string>();
+            db.ActionChanged += (s, e) => actions.Add(e.Param);
+            db.Extract(Path.Combine(dir, "wrong.rdb"), Path.Combine(dir, "out"));
+            Assert.Equal(new[] { "正在读取文件头", "文件头读取失败" }, actions);
+            Assert.False(Directory.Exists(Path.Combine(dir, "out")));
         }
 
         [Fact]
