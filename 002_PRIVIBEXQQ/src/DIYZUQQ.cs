@@ -389,7 +389,7 @@ namespace PRIVIBEX.QQ
                     this.wFileOk.Text = this.wFileCount.Text = this.wCurFile.Text = "";
                     this.log.AddLogInfo(RowType.OK, "打包任务已经完成！");
                     this.tsslState.Text = "打包任务已经完成！";
-                    this.gbFile.Enabled = true;
+                    this.gbFile.Enabled = this.tsbSave.Enabled = this.tsmiSave.Enabled = true;
                     if (e.Error != null)
                     {
                         MessageBox.Show("检测到线程异常退出，请检查您的QQ是否在运行，若QQ在运行，请先关闭，并确认您有在指定目录创建文件的权限：\r\n\r\n" + e.Error.Message.ToString(), "错误！", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -1237,8 +1237,8 @@ namespace PRIVIBEX.QQ
         }
 
         /// <summary>
-        /// Disables the file group so a second job cannot start while this one runs; the completion
-        /// handler enables it again.
+        /// Disables the file group and the other Save entries so a second job cannot start while
+        /// this one runs; the completion handler enables them again.
         /// </summary>
         private void RunPack()
         {
@@ -1250,7 +1250,7 @@ namespace PRIVIBEX.QQ
             {
                 this.log.AddLogInfo(RowType.LogInfo, "打包任务开始执行");
                 this.tsslState.Text = "打包任务开始执行";
-                this.gbFile.Enabled = false;
+                this.gbFile.Enabled = this.tsbSave.Enabled = this.tsmiSave.Enabled = false;
                 this.packWorker.RunWorkerAsync();
             }
         }
@@ -1270,7 +1270,7 @@ namespace PRIVIBEX.QQ
                 this.log.AddLogInfo(RowType.LogInfo, "解包任务开始执行！");
                 this.tsslState.Text = "解包任务开始执行！";
                 this.wProgress.Visible = true;
-                this.gbFile.Enabled = false;
+                this.gbFile.Enabled = this.tsbSave.Enabled = this.tsmiSave.Enabled = false;
                 this.unpackWorker.RunWorkerAsync();
             }
         }
@@ -1314,7 +1314,15 @@ namespace PRIVIBEX.QQ
                     {
                         // Overwrites the live archive but leaves the .bak in place, so a restore
                         // can be repeated.
-                        File.Copy(srcFileName, this.txtRdbPath.Text, true);
+                        try
+                        {
+                            File.Copy(srcFileName, this.txtRdbPath.Text, true);
+                        }
+                        catch (IOException)
+                        {
+                            this.log.AddLogInfo(RowType.Error, "文件还原失败！请先关闭QQ后再试！");
+                            return;
+                        }
                         this.log.AddLogInfo(RowType.Notice, "文件还原成功！");
                         this.tsslState.Text = "文件还原成功！";
                         if (MessageBox.Show("文件还原成功！是否启动QQ！", "提示：", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1).Equals(DialogResult.Yes))

@@ -61,6 +61,11 @@ namespace PRIVIBEX.Tests
             Assert.True(Ui.Get<ToolStripButton>(this.form, "tsbSave").Enabled);
             Assert.True(Ui.Get<ToolStripMenuItem>(this.form, "tsmiSave").Enabled);
             Assert.Equal(File.ReadAllBytes(Path.Combine(this.install, "Res.rdb")), File.ReadAllBytes(Path.Combine(this.install, "Res.rdb.bak")));
+
+            Ui.Call(this.form, "btnRunUnpack_Click", EventArgs.Empty);
+            Assert.False(Ui.Get<ToolStripButton>(this.form, "tsbSave").Enabled);
+            Assert.False(Ui.Get<ToolStripMenuItem>(this.form, "tsmiSave").Enabled);
+            Ui.PumpUntil(() => Ui.Get<Button>(this.form, "btnSave").Enabled);
         }
 
         [Fact]
@@ -103,7 +108,9 @@ namespace PRIVIBEX.Tests
             Ui.Drop(this.form, "pbxView_DragDrop", png);
             Ui.Answer(DialogResult.No);
             Ui.Call(this.form, "btnSave_Click", EventArgs.Empty);
-            Ui.PumpUntil(() => Ui.Get<GroupBox>(this.form, "gbFile").Enabled && Application.OpenForms.Count == 1);
+            Assert.False(Ui.Get<ToolStripButton>(this.form, "tsbSave").Enabled);
+            Assert.False(Ui.Get<ToolStripMenuItem>(this.form, "tsmiSave").Enabled);
+            Ui.PumpUntil(() => Ui.Get<ToolStripButton>(this.form, "tsbSave").Enabled && Application.OpenForms.Count == 1);
 
             string output = Ui.TempDir();
             new RDB().Extract(Path.Combine(this.install, "Res.rdb"), output);
@@ -120,7 +127,7 @@ namespace PRIVIBEX.Tests
         }
 
         [Fact]
-        public void RestoreCopiesBackupOverArchiveAndWarnsWithoutOne()
+        public void RestoreCopiesBackupOverArchiveAndWarnsWithoutOneOrWhenHeld()
         {
             string rdb = Path.Combine(this.install, "Res.rdb");
             Ui.Drop(this.form, "txtFolder_DragDrop", this.install);
@@ -132,6 +139,13 @@ namespace PRIVIBEX.Tests
             Ui.Answer(DialogResult.Yes, DialogResult.No);
             Ui.Call(this.form, "tsbBak_Click", EventArgs.Empty);
             Assert.Equal("backup", File.ReadAllText(rdb));
+
+            using (new FileStream(rdb, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                Ui.Answer(DialogResult.Yes);
+                Ui.Call(this.form, "tsbBak_Click", EventArgs.Empty);
+            }
+            Assert.Equal("文件还原失败！请先关闭QQ后再试！", Ui.Log(this.form).Last());
         }
 
         [Fact]
