@@ -157,8 +157,8 @@ namespace PRIVIBEX.QQ
 
         /// <summary>
         /// Loads the chosen picture into bmp and the preview. Image.FromFile keeps the file open
-        /// for as long as the image lives, and the cast to Bitmap relies on the dialog filter
-        /// offering only raster formats.
+        /// for as long as the image lives, so the earlier picture is disposed; the cast to Bitmap
+        /// relies on the dialog filter offering only raster formats.
         /// </summary>
         private void btnInputPic_Click(object sender, EventArgs e)
         {
@@ -170,6 +170,11 @@ namespace PRIVIBEX.QQ
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 Image image = Image.FromFile(dialog.FileName);
+                if (this.bmp != null)
+                {
+                    this.bmp.Dispose();
+                    this.pbxView.BackgroundImage.Dispose();
+                }
                 this.bmp = (Bitmap) image;
                 this.pbxView.BackgroundImage = image;
                 this.pbxView.BackgroundImageLayout = ImageLayout.Stretch;
@@ -315,10 +320,15 @@ namespace PRIVIBEX.QQ
         /// empty when nothing fits. If the last path segment contains "bin" in any letter case, the
         /// parent is taken instead (D:\App\Bin gives D:\App), and that parent must hold Res.rdb.
         /// Otherwise the folder itself is accepted when it has both a Bin subfolder and Res.rdb;
-        /// failing that, a higher folder is tried with the same test.
+        /// failing that, the folder two levels up is tried with the same test. A path too short
+        /// for a step gives empty.
         /// </summary>
         private string GetQQPath(string path)
         {
+            if (path.LastIndexOf(@"\") < 0)
+            {
+                return string.Empty;
+            }
             if (path.Substring(path.LastIndexOf(@"\")).ToLower().Contains("bin"))
             {
                 path = path.Substring(0, path.LastIndexOf(@"\"));
@@ -334,7 +344,11 @@ namespace PRIVIBEX.QQ
                 return path;
             }
             string parent = path.Substring(0, path.LastIndexOf(@"\"));
-            parent = parent.Substring(0, path.LastIndexOf(@"\"));
+            if (parent.LastIndexOf(@"\") < 0)
+            {
+                return string.Empty;
+            }
+            parent = parent.Substring(0, parent.LastIndexOf(@"\"));
             if (Directory.Exists(parent + @"\Bin") && File.Exists(parent + @"\Res.rdb"))
             {
                 return parent;
@@ -377,9 +391,8 @@ namespace PRIVIBEX.QQ
         {
             this.packWorker = new BackgroundWorker();
             // Completion runs on the UI thread, so controls can be touched here. The success
-            // message and the launch prompt depend only on the archive file existing, so they also
-            // appear after an error has been shown above. Any exception thrown inside is caught
-            // and dropped.
+            // message and the launch prompt appear only when DoWork got through PackageFolder. A
+            // failure to start the messenger is logged.
             this.packWorker.RunWorkerCompleted += (s, e) =>
             {
                 try
@@ -394,7 +407,7 @@ namespace PRIVIBEX.QQ
                     {
                         MessageBox.Show("检测到线程异常退出，请检查您的QQ是否在运行，若QQ在运行，请先关闭，并确认您有在指定目录创建文件的权限：\r\n\r\n" + e.Error.Message.ToString(), "错误！", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
-                    if (File.Exists(this.txtRdbPath.Text))
+                    if ((e.Error == null) && (e.Result != null))
                     {
                         this.log.AddLogInfo(RowType.Notice, "QQ登陆框修改完成！.");
                         if (MessageBox.Show("QQ登陆框修改完成！是否启动QQ！", "提示：", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1).Equals(DialogResult.Yes))
@@ -405,8 +418,9 @@ namespace PRIVIBEX.QQ
                         }
                     }
                 }
-                catch
+                catch (Exception)
                 {
+                    this.log.AddLogInfo(RowType.Warring, "QQ启动失败！请确认Bin目录下存在QQ.exe！");
                 }
             };
             this.packWorker.DoWork += new DoWorkEventHandler(this.packWorker_DoWork);
@@ -1023,15 +1037,18 @@ namespace PRIVIBEX.QQ
                     }
                     // Result is set only when DoWork reached the extract step, so the backup is
                     // made only after a verified extraction. The copy overwrites any earlier .bak,
-                    // so the backup holds the archive as it was at the last such unpack.
+                    // so the backup holds the archive as it was at the last such unpack. Reading
+                    // Result after an error throws, so then, as when the copy fails, the backup is
+                    // logged as failed.
                     if (e.Result != null)
                     {
                         File.Copy(this.txtRdbPath.Text, this.txtRdbPath.Text + ".bak", true);
                         this.log.AddLogInfo(RowType.Notice, "RDB文件备份完成.");
                     }
                 }
-                catch
+                catch (Exception)
                 {
+                    this.log.AddLogInfo(RowType.Error, "RDB文件备份失败！");
                 }
             };
             this.unpackWorker.DoWork += new DoWorkEventHandler(this.unpackWorker_DoWork);
@@ -1145,6 +1162,7 @@ namespace PRIVIBEX.QQ
             graphics.DrawImage(image2, 0, 0, image2.Width, image2.Height);
             graphics.Dispose();
             image2.Save(Path.GetFullPath(objFile), objFormat);
+            image2.Dispose();
         }
 
         /// <summary>
@@ -1175,7 +1193,7 @@ namespace PRIVIBEX.QQ
 
         /// <summary>
         /// Runs on the worker thread. It repacks the extraction folder into the archive path only
-        /// if that folder exists; without a prior unpack it does nothing.
+        /// if that folder exists, and then sets e.Result; without a prior unpack it does nothing.
         /// </summary>
         private void packWorker_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -1193,10 +1211,11 @@ namespace PRIVIBEX.QQ
                 catch (Exception)
                 {
                     this.log.AddLogInfo(RowType.Error, "替换RDB文件失败！请确认是否有权限！");
-                    this.tsslState.Text = "替换RDB文件失败！请确认是否有权限！";
+                    this.Invoke(new MethodInvoker(delegate { this.tsslState.Text = "替换RDB文件失败！请确认是否有权限！"; }));
                     return;
                 }
                 this.db.PackageFolder(folder, path);
+                e.Result = path;
             }
         }
 
@@ -1209,7 +1228,13 @@ namespace PRIVIBEX.QQ
             string file = ((Array) e.Data.GetData(DataFormats.FileDrop)).GetValue(0).ToString();
             if (File.Exists(file) && this.IsImage(file))
             {
-                this.bmp = (Bitmap) Image.FromFile(file);
+                Image image = Image.FromFile(file);
+                if (this.bmp != null)
+                {
+                    this.bmp.Dispose();
+                    this.pbxView.BackgroundImage.Dispose();
+                }
+                this.bmp = (Bitmap) image;
                 this.pbxView.BackgroundImage = this.bmp;
                 this.pbxView.BackgroundImageLayout = ImageLayout.Stretch;
                 this.log.AddLogInfo(RowType.OK, "图片导入成功！");
@@ -1278,7 +1303,7 @@ namespace PRIVIBEX.QQ
         /// <summary>
         /// Stretches to 334 by 218 only when needed, then cuts the given rectangle and writes it as
         /// BMP. The resize is assigned to the local parameter, so the caller's bitmap is not
-        /// changed.
+        /// changed; that copy and the cut are disposed once written.
         /// </summary>
         private void SaveImage(Bitmap bmp, string path, int StartX, int StartY, int iWidth, int iHeight)
         {
@@ -1288,6 +1313,11 @@ namespace PRIVIBEX.QQ
             }
             Bitmap b = KiCut(bmp, StartX, StartY, iWidth, iHeight);
             ImageFormatConvet(b, path, ImageFormat.Bmp);
+            b.Dispose();
+            if (bmp != this.bmp)
+            {
+                bmp.Dispose();
+            }
         }
 
         /// <summary>
