@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using System.IO.Compression;
 using System.Windows.Forms;
 
 namespace PRIVIBEX.RDB
@@ -268,10 +267,7 @@ namespace PRIVIBEX.RDB
             {
                 using (BinaryReader reader = new BinaryReader(fs))
                 {
-                    var result = RdbFileHeader.VerifyFileHeader(reader);
-                    reader.Close();
-                    fs.Close();
-                    return result;
+                    return RdbFileHeader.VerifyFileHeader(reader);
                 }
             }
         }
