@@ -13,15 +13,12 @@ namespace PRIVIBEX.QQ
     using PRIVIBEX.LIB;
     using PRIVIBEX.RDB;
     using System;
-    using System.Collections.Generic;
     using System.ComponentModel;
     using System.Diagnostics;
     using System.Drawing;
     using System.Drawing.Drawing2D;
     using System.Drawing.Imaging;
     using System.IO;
-    using System.Runtime.CompilerServices;
-    using System.Text;
     using System.Windows.Forms;
 
     /// <summary>
@@ -306,7 +303,7 @@ namespace PRIVIBEX.QQ
             }
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void DIYZUQQ_Load(object sender, EventArgs e)
         {
             // Replaces the title set in InitializeComponent; the log then opens with the product
             // name and version.
@@ -405,7 +402,7 @@ namespace PRIVIBEX.QQ
                     this.gbFile.Enabled = this.tsbSave.Enabled = this.tsmiSave.Enabled = true;
                     if (e.Error != null)
                     {
-                        MessageBox.Show("检测到线程异常退出，请检查您的QQ是否在运行，若QQ在运行，请先关闭，并确认您有在指定目录创建文件的权限：\r\n\r\n" + e.Error.Message.ToString(), "错误！", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show("检测到线程异常退出，请检查您的QQ是否在运行，若QQ在运行，请先关闭，并确认您有在指定目录创建文件的权限：\r\n\r\n" + e.Error.Message, "错误！", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
                     if ((e.Error == null) && (e.Result != null))
                     {
@@ -980,7 +977,7 @@ namespace PRIVIBEX.QQ
             base.Name = "DIYZUQQ";
             base.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "PRIVIBEX QQ登陆框 By TOOLSITE.EXAMPLE";
-            base.Load += new EventHandler(this.Form1_Load);
+            base.Load += new EventHandler(this.DIYZUQQ_Load);
             base.FormClosed += new FormClosedEventHandler(this.DIYZUQQ_FormClosed);
             this.gbState.ResumeLayout(false);
             this.gbState.PerformLayout();
@@ -1033,7 +1030,7 @@ namespace PRIVIBEX.QQ
                     this.tsmiSave.Enabled = true;
                     if (e.Error != null)
                     {
-                        MessageBox.Show("检测到线程异常退出，请校验使用的文件是否是正确的文件、是否被占用，并确认您有在指定目录创建文件的权限。\r\n如果您的QQ等软件运行。可能会导致这个错误的发生，请将QQ软件关闭后再试。\r\n如果还不行，请尝试以管理员身份启动软件。\r\n\r\n错误信息：\r\n\r\n" + e.Error.Message.ToString(), "出错了！可能是QQ正在运行！", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show("检测到线程异常退出，请校验使用的文件是否是正确的文件、是否被占用，并确认您有在指定目录创建文件的权限。\r\n如果您的QQ等软件运行。可能会导致这个错误的发生，请将QQ软件关闭后再试。\r\n如果还不行，请尝试以管理员身份启动软件。\r\n\r\n错误信息：\r\n\r\n" + e.Error.Message, "出错了！可能是QQ正在运行！", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
                     // Result is set only when DoWork reached the extract step, so the backup is
                     // made only after a verified extraction. The copy overwrites any earlier .bak,
@@ -1156,13 +1153,12 @@ namespace PRIVIBEX.QQ
         /// </summary>
         public static void ImageFormatConvet(Bitmap bmp, string objFile, ImageFormat objFormat)
         {
-            Image thumbnailImage = bmp;
-            Image image2 = thumbnailImage.GetThumbnailImage(bmp.Width, bmp.Height, null, IntPtr.Zero);
-            Graphics graphics = Graphics.FromImage(image2);
-            graphics.DrawImage(image2, 0, 0, image2.Width, image2.Height);
+            Image thumbnail = bmp.GetThumbnailImage(bmp.Width, bmp.Height, null, IntPtr.Zero);
+            Graphics graphics = Graphics.FromImage(thumbnail);
+            graphics.DrawImage(thumbnail, 0, 0, thumbnail.Width, thumbnail.Height);
             graphics.Dispose();
-            image2.Save(Path.GetFullPath(objFile), objFormat);
-            image2.Dispose();
+            thumbnail.Save(Path.GetFullPath(objFile), objFormat);
+            thumbnail.Dispose();
         }
 
         /// <summary>
@@ -1201,7 +1197,6 @@ namespace PRIVIBEX.QQ
             string resFolder = AppDomain.CurrentDomain.BaseDirectory + @"\" + Path.GetFileNameWithoutExtension(path);
             if (Directory.Exists(resFolder))
             {
-                string folder = resFolder;
                 try
                 {
                     // Makes sure the archive's directory exists before writing. A failure is
@@ -1214,7 +1209,7 @@ namespace PRIVIBEX.QQ
                     this.Invoke(new MethodInvoker(delegate { this.tsslState.Text = "替换RDB文件失败！请确认是否有权限！"; }));
                     return;
                 }
-                this.db.PackageFolder(folder, path);
+                this.db.PackageFolder(resFolder, path);
                 e.Result = path;
             }
         }
@@ -1483,11 +1478,9 @@ namespace PRIVIBEX.QQ
                 return false;
 
             case RdbFileHeader.HeaderVerifyResult.HeaderMisMatch:
-                {
-                    string message = "文件头不匹配,继续运行可能会有无法预料的事情发生.";
-                    this.log.AddLogInfo(RowType.Error, message);
-                    return true;
-                }
+                this.log.AddLogInfo(RowType.Error, "文件头不匹配,继续运行可能会有无法预料的事情发生.");
+                return true;
+
             case RdbFileHeader.HeaderVerifyResult.Verifyed:
                 this.log.AddLogInfo(RowType.Notice, "文件已经校验通过,继续执行操作");
                 return true;
@@ -1541,7 +1534,7 @@ namespace PRIVIBEX.QQ
                     else
                     {
                         this.wFileOk.Text = this.db.CurrentIndex.ToString();
-                        this.wProgress.Value = (int)this.db.CurrentIndex;
+                        this.wProgress.Value = this.db.CurrentIndex;
                     }
                 }
             }
