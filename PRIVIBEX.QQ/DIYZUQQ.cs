@@ -214,7 +214,7 @@ namespace PRIVIBEX.QQ
                 {
                     // Banner strip: the picture is stretched to 334 by 218, then its top 334 by 64
                     // pixels are kept.
-                    this.SaveImage(this.bmp, face, 0, 0, 0x14e, 0x40);
+                    this.SaveImage(this.bmp, face, 0, 0, 334, 64);
                 }
                 string file = path + @"\LoginPanel\MiniLoginPanel_WinBkg.bmp";
                 if (File.Exists(file))
@@ -223,9 +223,9 @@ namespace PRIVIBEX.QQ
                     // the stretched copy, and later SaveImage calls then skip their own resize.
                     // The stretch does not keep proportions: an 800 by 600 picture becomes 334 by
                     // 218.
-                    if ((this.bmp.Width != 0x14e) || (this.bmp.Height != 0xda))
+                    if ((this.bmp.Width != 334) || (this.bmp.Height != 218))
                     {
-                        this.bmp = KiResizeImage(this.bmp, 0x14e, 0xda);
+                        this.bmp = KiResizeImage(this.bmp, 334, 218);
                     }
                     ImageFormatConvet(this.bmp, file, ImageFormat.Bmp);
                 }
@@ -234,7 +234,7 @@ namespace PRIVIBEX.QQ
                 {
                     // Button strip: rows 184 to 217 of the stretched picture. Since 184 plus 34
                     // equals the full height of 218, KiCut needs no clamping here.
-                    this.SaveImage(this.bmp, buttonFile, 0, 0xb8, 0x14e, 0x22);
+                    this.SaveImage(this.bmp, buttonFile, 0, 184, 334, 34);
                 }
                 // Packing is asynchronous, so this returns before the archive is written.
                 this.RunPack();
@@ -1302,9 +1302,9 @@ namespace PRIVIBEX.QQ
         /// </summary>
         private void SaveImage(Bitmap bmp, string path, int StartX, int StartY, int iWidth, int iHeight)
         {
-            if ((bmp.Width != 0x14e) || (bmp.Height != 0xda))
+            if ((bmp.Width != 334) || (bmp.Height != 218))
             {
-                bmp = this.KiResizeImage(bmp, 0x14e, 0xda);
+                bmp = this.KiResizeImage(bmp, 334, 218);
             }
             Bitmap b = KiCut(bmp, StartX, StartY, iWidth, iHeight);
             ImageFormatConvet(b, path, ImageFormat.Bmp);
